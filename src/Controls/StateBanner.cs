@@ -165,7 +165,7 @@ namespace Garvora.UI.Controls
 			// Only null falls back to the default; an empty Text shows an empty strip. For
 			// example, Unfinished with Count 3 shows UiStrings.NotSent(3).
 			_text.Text = Text ?? DefaultText(Kind, Count);
-			_glyph.Glyph = GarvoraGlyphs.Banner(Kind);
+			_glyph.Glyph = StatusToneKeys.Glyph(Kind);
 			// The chevron follows the flow direction.
 			_chevron.Glyph = Chevron();
 			_chevron.IsVisible = Command != null;

@@ -44,7 +44,7 @@ public class ControlTests
     }
 
     private static object? Resource(string key)
-        => Application.Current!.FindResource(Application.Current.ActualThemeVariant, key);
+        => Application.Current!.FindResource(Application.Current!.ActualThemeVariant, key);
 
     [AvaloniaFact]
     public void State_banner_shows_its_kind_and_runs_its_command()
@@ -167,7 +167,7 @@ public class ControlTests
         Dispatcher.UIThread.RunJobs();
         Assert.Equal([first, second], stack.Pages);
         Assert.False(start.IsVisible);
-        Assert.Equal(UiStrings.Back, AutomationProperties.GetName(window.FocusManager!.GetFocusedElement() as Control));
+        Assert.Equal(UiStrings.Back, AutomationProperties.GetName((Control)window.FocusManager!.GetFocusedElement()!));
 
         second.Leave = false;
         Press(window, Key.Escape);

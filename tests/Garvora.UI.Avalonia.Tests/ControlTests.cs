@@ -28,14 +28,6 @@ public class ControlTests
         public void Execute(object? parameter) => Runs++;
     }
 
-    private static Window Show(Control content)
-    {
-        var window = new Window { Width = 400, Height = 300, Content = content };
-        window.Show();
-        Dispatcher.UIThread.RunJobs();
-        return window;
-    }
-
     private static void Press(Window window, Key key, RawInputModifiers modifiers = RawInputModifiers.None)
     {
         window.KeyPress(key, modifiers, PhysicalKey.None, null);
@@ -43,15 +35,12 @@ public class ControlTests
         Dispatcher.UIThread.RunJobs();
     }
 
-    private static object? Resource(string key)
-        => Application.Current!.FindResource(Application.Current!.ActualThemeVariant, key);
-
     [AvaloniaFact]
     public void State_banner_shows_its_kind_and_runs_its_command()
     {
         TestApp.Install();
         var banner = new StateBanner();
-        var window = Show(banner);
+        var window = TestApp.Show(banner);
         var chevron = banner.GetVisualDescendants().OfType<GarvoraIcon>().Single(i => i.FontSize == 12);
 
         Assert.Equal(UiStrings.Offline, banner.DisplayText);
@@ -62,7 +51,7 @@ public class ControlTests
         Assert.Equal(UiStrings.NotSent(3), banner.DisplayText);
         banner.Kind = StateBannerKind.Error;
         Assert.Equal(UiStrings.SomethingWentWrong, banner.DisplayText);
-        Assert.Same(Resource("Garvora.Brand.Danger.Brush"), banner.ToneBrush);
+        Assert.Same(TestApp.Resource("Garvora.Brand.Danger.Brush"), banner.ToneBrush);
         Assert.Same(banner.ToneBrush, banner.Background);
         banner.Text = "";
         Assert.Equal("", banner.DisplayText);
@@ -93,12 +82,12 @@ public class ControlTests
         var command = new Counter();
         var empty = new EmptyState { Concept = "search", ActionCommand = command };
         var loading = new LoadingBox();
-        var window = Show(new StackPanel { Children = { empty, loading } });
+        var window = TestApp.Show(new StackPanel { Children = { empty, loading } });
         var action = empty.GetVisualDescendants().OfType<Button>().Single();
         var title = empty.GetVisualDescendants().OfType<TextBlock>().First(t => t is not GarvoraIcon);
 
         Assert.Equal(UiStrings.NothingFound, title.Text);
-        Assert.Same(Resource("Garvora.Brand.TextPrimary.Brush"), title.Foreground);
+        Assert.Same(TestApp.Resource("Garvora.Brand.TextPrimary.Brush"), title.Foreground);
         Assert.Equal(UiStrings.Loading, AutomationProperties.GetName(loading));
         Assert.False(action.IsVisible);
         empty.ActionText = "Retry";
@@ -118,12 +107,12 @@ public class ControlTests
     {
         TestApp.Install();
         var turning = new Spinner();
-        Show(turning);
+        TestApp.Show(turning);
         Spinner.ReduceMotion = true;
         var still = new Spinner();
         try
         {
-            Show(still);
+            TestApp.Show(still);
         }
         finally
         {
@@ -155,7 +144,7 @@ public class ControlTests
         TestApp.Install();
         var start = new Button { Content = "start" };
         var stack = new PageStack { Root = start };
-        var window = Show(stack);
+        var window = TestApp.Show(stack);
         var changes = 0;
         stack.Changed += (_, _) => changes++;
         start.Focus();
@@ -201,7 +190,7 @@ public class ControlTests
         TestApp.Install();
         var stack = new PageStack();
         var scaffold = new ScreenScaffold { Children = { stack } };
-        var window = Show(scaffold);
+        var window = TestApp.Show(scaffold);
         stack.Push(new StackPage());
         Dispatcher.UIThread.RunJobs();
 

@@ -42,7 +42,7 @@ public class LocalizationTests
         var bound = new TextBlock().Loc(TextBlock.TextProperty, "UiStrings.Loading");
         var banner = new StateBanner();
         var empty = new EmptyState();
-        new Window { Content = new StackPanel { Children = { bound, banner, empty } } }.Show();
+        TestApp.Show(new StackPanel { Children = { bound, banner, empty } });
         var changes = 0;
         EventHandler count = (_, _) => changes++;
         GarvoraLanguage.Changed += count;

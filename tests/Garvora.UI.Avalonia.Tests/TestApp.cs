@@ -1,5 +1,7 @@
 using Avalonia;
+using Avalonia.Controls;
 using Avalonia.Headless;
+using Avalonia.Threading;
 using Garvora.UI.Preferences;
 using Garvora.UI.Theme;
 using Xunit;
@@ -23,4 +25,16 @@ public class TestApp : Application
         GarvoraTheme.Install(Current!, preferences ?? UiPreferences.Default with { Theme = ThemeChoice.Light, Language = "en" }, palette);
         return Current!;
     }
+
+    /// <summary>Shows <paramref name="content"/> in a window and lets the posted work run.</summary>
+    public static Window Show(Control content)
+    {
+        var window = new Window { Width = 400, Height = 300, Content = content };
+        window.Show();
+        Dispatcher.UIThread.RunJobs();
+        return window;
+    }
+
+    /// <summary>The application resource for the current theme variant.</summary>
+    public static object? Resource(string key) => Current!.FindResource(Current.ActualThemeVariant, key);
 }

@@ -14,16 +14,7 @@ namespace Garvora.UI.Tests;
 
 public class ThemeTests
 {
-    private static object? Resource(string key)
-        => Application.Current!.TryGetResource(key, Application.Current.ActualThemeVariant, out var value) ? value : null;
-
     private static Color BrushColor(object? brush) => Assert.IsAssignableFrom<ISolidColorBrush>(brush).Color;
-
-    private static T Shown<T>(T control) where T : Control
-    {
-        new Window { Content = control }.Show();
-        return control;
-    }
 
     [AvaloniaFact]
     public void Install_adds_tokens_styles_accent_and_density_and_refuses_a_second_install()
@@ -32,11 +23,13 @@ public class ThemeTests
 
         Assert.True(GarvoraTheme.IsInstalled);
         Assert.Equal(Color.Parse("#059669"), GarvoraTheme.ColorOf("Garvora.Brand.Brand"));
-        Assert.NotNull(Resource("Garvora.Brand.Surface.Brush"));
-        Assert.Equal(Color.Parse("#B45309"), BrushColor(Resource("Garvora.Delivery.Warn.Brush")));
-        Assert.Equal(Color.Parse("#10B981"), Resource("SystemAccentColor"));
-        Assert.Equal(14d, Resource(GarvoraTheme.Keys.FontSize));
-        Assert.Equal(40d, Shown(new Button()).MinHeight);
+        Assert.NotNull(TestApp.Resource("Garvora.Brand.Surface.Brush"));
+        Assert.Equal(Color.Parse("#B45309"), BrushColor(TestApp.Resource("Garvora.Delivery.Warn.Brush")));
+        Assert.Equal(Color.Parse("#10B981"), TestApp.Resource("SystemAccentColor"));
+        Assert.Equal(14d, TestApp.Resource(GarvoraTheme.Keys.FontSize));
+        var button = new Button();
+        TestApp.Show(button);
+        Assert.Equal(40d, button.MinHeight);
         Assert.Throws<InvalidOperationException>(() => GarvoraTheme.Install(app, UiPreferences.Default));
     }
 
@@ -44,7 +37,8 @@ public class ThemeTests
     public void Apply_switches_theme_density_and_language_live()
     {
         TestApp.Install();
-        var button = Shown(new Button());
+        var button = new Button();
+        TestApp.Show(button);
         var changed = 0;
         EventHandler count = (_, _) => changed++;
         GarvoraTheme.Changed += count;
@@ -54,7 +48,7 @@ public class ThemeTests
 
             Assert.True(GarvoraTheme.IsDark);
             Assert.Equal(Color.Parse("#10B981"), GarvoraTheme.ColorOf("Garvora.Brand.Brand"));
-            Assert.Equal(13d, Resource(GarvoraTheme.Keys.FontSize));
+            Assert.Equal(13d, TestApp.Resource(GarvoraTheme.Keys.FontSize));
             Assert.Equal(32d, button.MinHeight);
             Assert.Same(GarvoraLanguage.Russian, GarvoraLanguage.Current);
             Assert.Equal(1, changed);
@@ -82,7 +76,7 @@ public class ThemeTests
         Assert.Equal(ThemeVariant.Dark, Application.Current!.ActualThemeVariant);
         Assert.Equal(Color.Parse("#09090B"), GarvoraTheme.ColorOf("Garvora.Brand.Bg"));
         Assert.Equal(Color.Parse("#059669"), GarvoraTheme.ColorOf("Garvora.Brand.Brand"));
-        Assert.Equal(Color.Parse("#059669"), Resource("SystemAccentColor"));
+        Assert.Equal(Color.Parse("#059669"), TestApp.Resource("SystemAccentColor"));
     }
 
     private sealed class FixedPlatform(PlatformColorValues values) : DefaultPlatformSettings
@@ -94,9 +88,10 @@ public class ThemeTests
     public void Palette_accent_replaces_the_os_accent_but_not_in_high_contrast()
     {
         TestApp.Install();
-        var primary = Shown(new Button().Primary());
+        var primary = new Button().Primary();
+        TestApp.Show(primary);
         Assert.Equal(Color.Parse("#047857"), BrushColor(primary.Background));
-        Assert.Equal(Color.Parse("#047857"), BrushColor(Resource("CheckBoxCheckBackgroundFillChecked")));
+        Assert.Equal(Color.Parse("#047857"), BrushColor(TestApp.Resource("CheckBoxCheckBackgroundFillChecked")));
 
         var platform = AvaloniaLocator.Current.GetRequiredService<IPlatformSettings>();
         AvaloniaLocator.CurrentMutable.Bind<IPlatformSettings>()
@@ -104,7 +99,7 @@ public class ThemeTests
         try
         {
             GarvoraTheme.Apply(GarvoraTheme.Preferences);
-            Assert.NotEqual(Color.Parse("#10B981"), Resource("SystemAccentColor"));
+            Assert.NotEqual(Color.Parse("#10B981"), TestApp.Resource("SystemAccentColor"));
             Assert.NotEqual(Color.Parse("#047857"), BrushColor(primary.Background));
         }
         finally
@@ -122,7 +117,7 @@ public class ThemeTests
         var headline = new TextBlock().TextRole(GarvoraTheme.Keys.TextHeadline);
         var muted = new TextBlock().TextRole(GarvoraTheme.Keys.TextMuted);
         var card = new Border().Card();
-        Shown(new StackPanel { Children = { danger, icon, headline, muted, card } });
+        TestApp.Show(new StackPanel { Children = { danger, icon, headline, muted, card } });
 
         Assert.Equal(Color.Parse("#DC2626"), BrushColor(danger.Background));
         Assert.Equal(new Thickness(0), icon.Padding);
@@ -138,7 +133,8 @@ public class ThemeTests
     public void Icons_by_concept_draw_in_the_icon_font_and_tones_map_per_kind()
     {
         TestApp.Install();
-        var icon = Shown(new GarvoraIcon { Concept = "search" });
+        var icon = new GarvoraIcon { Concept = "search" };
+        TestApp.Show(icon);
         var run = Assert.IsType<Avalonia.Media.TextFormatting.ShapedTextRun>(icon.TextLayout.TextLines[0].TextRuns[0]);
         Assert.Equal(GarvoraIcons.Search, icon.Text);
         Assert.Equal("FluentSystemIcons-Regular", run.GlyphRun.GlyphTypeface.FamilyName);
@@ -151,7 +147,7 @@ public class ThemeTests
         Assert.Equal("Garvora.Brand.Danger", StatusToneKeys.Of(StatusToneKeys.Of(StateBannerKind.Unfinished)));
         Assert.Equal("Garvora.Brand.Warning", StatusToneKeys.Of(StatusToneKeys.Of(StateBannerKind.Waiting)));
         foreach (var kind in Enum.GetValues<StateBannerKind>())
-            Assert.NotNull(Resource(StatusToneKeys.BannerFill(kind) + ".Brush"));
+            Assert.NotNull(TestApp.Resource(StatusToneKeys.BannerFill(kind) + ".Brush"));
     }
 
     [AvaloniaFact]

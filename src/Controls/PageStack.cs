@@ -6,6 +6,7 @@ using Avalonia.Data;
 using Avalonia.Input;
 using Avalonia.Interactivity;
 using Avalonia.Layout;
+using Avalonia.LogicalTree;
 using Avalonia.Media;
 using Avalonia.Threading;
 using Garvora.UI;
@@ -45,12 +46,27 @@ public class PageStack : ContentControl
         };
         // Tunnel routing lets the stack see keys before the focused control does.
         AddHandler(InputElement.KeyDownEvent, OnPreviewKeyDown, RoutingStrategies.Tunnel);
-
-        // После смены языка обновить доступные имена кнопок «назад».
-        GarvoraLanguage.Changed += (_, _) => Dispatcher.UIThread.Post(RefreshTexts);
     }
 
     protected override Type StyleKeyOverride => typeof(ContentControl);
+
+    protected override void OnAttachedToLogicalTree(LogicalTreeAttachmentEventArgs e)
+    {
+        base.OnAttachedToLogicalTree(e);
+        // После смены языка обновить доступные имена кнопок «назад». Subscribed only while in the
+        // logical tree, so the static event does not hold a discarded stack.
+        GarvoraLanguage.Changed += OnLanguageChanged;
+        // A language change while detached was not received.
+        RefreshTexts();
+    }
+
+    protected override void OnDetachedFromLogicalTree(LogicalTreeAttachmentEventArgs e)
+    {
+        base.OnDetachedFromLogicalTree(e);
+        GarvoraLanguage.Changed -= OnLanguageChanged;
+    }
+
+    private void OnLanguageChanged(object? sender, EventArgs e) => Dispatcher.UIThread.Post(RefreshTexts);
 
     /// <summary>Стек изменился: страница ушла или встала на экран.</summary>
     public event EventHandler? Changed;

@@ -1,3 +1,4 @@
+using System.Runtime.CompilerServices;
 using System.Windows.Input;
 using Avalonia;
 using Avalonia.Automation;
@@ -182,6 +183,28 @@ public class ControlTests
         stack.PopAll();
         Assert.True(stack.AtRoot);
         Assert.Equal((3, 2), (first.Closed, second.Closed));
+
+        // A stack taken out of its window is not held alive by the language bus.
+        var discarded = ShownThenRemoved(window);
+        // A render tick lets the compositor drop the removed visuals.
+        AvaloniaHeadlessPlatform.ForceRenderTimerTick();
+        Dispatcher.UIThread.RunJobs();
+        GC.Collect();
+        GC.WaitForPendingFinalizers();
+        GC.Collect();
+        Assert.False(discarded.IsAlive);
+    }
+
+    [MethodImpl(MethodImplOptions.NoInlining)]
+    private static WeakReference ShownThenRemoved(Window window)
+    {
+        var stack = new PageStack();
+        window.Content = stack;
+        stack.Push(new StackPage());
+        Dispatcher.UIThread.RunJobs();
+        window.Content = null;
+        Dispatcher.UIThread.RunJobs();
+        return new WeakReference(stack);
     }
 
     [AvaloniaFact]

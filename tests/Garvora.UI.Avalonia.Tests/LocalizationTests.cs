@@ -42,7 +42,11 @@ public class LocalizationTests
         var bound = new TextBlock().Loc(TextBlock.TextProperty, "UiStrings.Loading");
         var banner = new StateBanner();
         var empty = new EmptyState();
-        TestApp.Show(new StackPanel { Children = { bound, banner, empty } });
+        var stack = new PageStack();
+        var window = TestApp.Show(new StackPanel { Children = { bound, banner, empty, stack } });
+        stack.Push(new StackPage());
+        Dispatcher.UIThread.RunJobs();
+        var back = (Control)window.FocusManager!.GetFocusedElement()!;
         var changes = 0;
         EventHandler count = (_, _) => changes++;
         GarvoraLanguage.Changed += count;
@@ -56,6 +60,7 @@ public class LocalizationTests
             Assert.Equal("Загрузка…", bound.Text);
             Assert.Equal("Нет сети", banner.DisplayText);
             Assert.Equal("Ничего не найдено", Avalonia.Automation.AutomationProperties.GetName(empty));
+            Assert.Equal("Назад", Avalonia.Automation.AutomationProperties.GetName(back));
             Assert.Equal("Назад", UiStrings.Back);
             Assert.Equal("Не отправлено: 3", UiStrings.NotSent(3));
 

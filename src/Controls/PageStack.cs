@@ -104,7 +104,7 @@ public class PageStack : ContentControl
         if (page.Stack is not null)
             throw new InvalidOperationException("страница уже в стеке");
 
-        Button back = new Button { Margin = new Thickness(0, 0, 4, 0), Content = new GarvoraIcon { Glyph = "\uF15C" } }
+        Button back = new Button { Margin = new Thickness(0, 0, 4, 0), Content = new GarvoraIcon { Glyph = GarvoraIcons.Back } }
             .IconButton()
             .TestId("page_back")
             .A11yName(UiStrings.Back);
@@ -151,7 +151,7 @@ public class PageStack : ContentControl
         if (at < 0 || !_pages[^1].Page.CanGoBack)
             return false;
 
-        var focus = Unstack(at)!;
+        var focus = Unstack(at);
         // The uncovered page is told it is shown again; nothing is called at root.
         Top?.OnShown();
 

@@ -17,7 +17,7 @@ public static class ThemeResolver
 
     /// <summary>One assignment per theme pair for the active palette. The kitchen palette
     /// points the mapped pairs at its own keys; every other pair follows the theme.</summary>
-    public static IEnumerable<(string Key, string Hex)> Aliases(bool dark, GarvoraPalette palette = GarvoraPalette.Brand)
+    public static IEnumerable<(string Key, string Family)> Aliases(bool dark, GarvoraPalette palette = GarvoraPalette.Brand)
     {
         // Every pair in ThemePairs yields exactly one entry, in ThemePairs order, whatever the
         // palette.

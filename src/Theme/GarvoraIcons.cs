@@ -1,6 +1,10 @@
 namespace Garvora.UI.Theme;
 
 /// <summary>Пиктограммы. Это код символов в шрифте Fluent System Icons — путей в исходнике нет.</summary>
+/// <remarks>
+/// Each value is a single Private Use Area code point. It shows the intended shape only when
+/// drawn with FontFamily.
+/// </remarks>
 public static class GarvoraIcons
 {
     /// <summary>Файл шрифта относительно корня ресурсов приложения.</summary>
@@ -8,10 +12,6 @@ public static class GarvoraIcons
 
     /// <summary>Рабочие пиктограммы.</summary>
     public const string Orders = "\uF7A9";
-    /// <summary>
-    /// Each value is a single Private Use Area code point. It shows the intended shape only when
-    /// drawn with FontFamily.
-    /// </summary>
     public const string Map = "\uF52E";
     public const string Earnings = "\uF5A5";
     public const string Settings = "\uF6AA";
@@ -60,13 +60,13 @@ public static class GarvoraIcons
     public const string DeviceBrowser = "\uF45B";
     public const string DeviceExtension = "\uE9EA";
     public const string DeviceDeskPhone = "\uE271";
-    /// <summary>
-    /// ForConcept matches names exactly and case-sensitively, as in "micOff". A null or unknown
-    /// name falls through to null.
-    /// </summary>
     public const string DeviceUnknown = "\uF5E6";
 
     /// <summary>Значок по имени понятия; <c>null</c> для неизвестного.</summary>
+    /// <remarks>
+    /// ForConcept matches names exactly and case-sensitively, as in "micOff". A null or unknown
+    /// name falls through to null.
+    /// </remarks>
     public static string? ForConcept(string concept) => concept switch {
         "orders" => Orders,
         "map" => Map,

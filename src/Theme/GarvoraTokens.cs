@@ -46,13 +46,13 @@ public static class GarvoraTokens
     /// <summary>Цвета статусов доставки.</summary>
     public static class Delivery
     {
-        /// <summary>
-        /// Late repeats Brand.Danger, but editing one does not affect the other.
-        /// </summary>
         public const uint Delivering = 0x0D9488;
         public const uint AwaitingPickup = 0x4F46E5;
         public const uint Delivered = 0x16A34A;
         public const uint Warn = 0xB45309;
+        /// <summary>
+        /// Late repeats Brand.Danger, but editing one does not affect the other.
+        /// </summary>
         public const uint Late = 0xDC2626;
         public const uint Online = 0x22C55E;
         public const uint Offline = 0x9CA3AF;

@@ -9,7 +9,7 @@ public sealed record AccentRamp(uint Accent, uint Light1, uint Light2, uint Ligh
     /// Light steps mix the accent 25%, 50% and 70% towards white. Dark3 is Dark2 mixed 30% towards
     /// black.
     /// </summary>
-    public static AccentRamp Brand { get; } = From(0x10B981, 0x059669, 0x047857);
+    public static AccentRamp Brand { get; } = From(GarvoraTokens.Brand.BrandDark, GarvoraTokens.Brand.BrandLight, GarvoraTokens.Brand.BrandDeep);
 
     public static AccentRamp For(GarvoraPalette palette) => palette switch
     {
@@ -20,7 +20,7 @@ public sealed record AccentRamp(uint Accent, uint Light1, uint Light2, uint Ligh
     /// <summary>
     /// The kitchen accent is the same value as its own first dark step.
     /// </summary>
-    public static AccentRamp Kitchen { get; } = From(0x059669, 0x059669, 0x047857);
+    public static AccentRamp Kitchen { get; } = From(GarvoraTokens.Kitchen.Emerald, GarvoraTokens.Kitchen.Emerald, GarvoraTokens.Kitchen.Fresh);
 
     private static AccentRamp From(uint accent, uint dark1, uint dark2) => new(
         accent,

@@ -220,15 +220,13 @@ public static class GarvoraTheme
             root.ThemeDictionaries[variant] = set;
         }
 
-        // This literal matches GarvoraTokens.Brand.Danger but is separate from it, so changing one
-        // does not change the other.
-        var danger = ToColor(0xDC2626);
-        root["Garvora.Danger.Background"]
+        var danger = ToColor(GarvoraTokens.Brand.Danger);
+        root[Keys.DangerBackground]
             = new SolidColorBrush(danger);
         // Hover and pressed use the same colour at 90% and 80% opacity.
-        root["Garvora.Danger.BackgroundPointerOver"]
+        root[Keys.DangerBackgroundPointerOver]
             = new SolidColorBrush(danger, 0.9);
-        root["Garvora.Danger.BackgroundPressed"]
+        root[Keys.DangerBackgroundPressed]
             = new SolidColorBrush(danger, 0.8);
 
         // The previous accent is removed first, so exactly one accent dictionary is ever merged.
@@ -240,10 +238,10 @@ public static class GarvoraTheme
     /// <summary>
     /// Ключи Avalonia.Fluent, которыми каркас красит акцентные поверхности.
     /// </summary>
-    internal static System.Collections.Generic.IEnumerable<(string Key, uint Rgb)>
+    internal static IEnumerable<(string Key, uint Rgb)>
         AvaloniaFluentExtras(AccentRamp ramp, bool dark)
     {
-        var onAccent = (uint)(dark ? 0xFF000000 : 0xFFFFFFFF);
+        var onAccent = dark ? 0xFF000000 : 0xFFFFFFFF;
         // Shade returns RGB only. Without the OR with 0xFF000000 the alpha byte would be 0 and the
         // colour fully transparent.
         var accent = 0xFF000000u | FluentAccentMap.Shade(
@@ -375,10 +373,6 @@ public static class GarvoraTheme
         public const string Card = "Garvora.Card";
         public const string Divider = "Garvora.Divider";
 
-        /// <summary>
-        /// These must stay equal to the literals written in ApplyAccent, which does not use these
-        /// constants.
-        /// </summary>
         internal const string DangerBackground = "Garvora.Danger.Background";
         internal const string DangerBackgroundPointerOver = "Garvora.Danger.BackgroundPointerOver";
         internal const string DangerBackgroundPressed = "Garvora.Danger.BackgroundPressed";

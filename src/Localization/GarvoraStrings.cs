@@ -24,6 +24,6 @@ public static class GarvoraStrings
     };
 
     /// <summary>The entry and the current language for a catalogue reference; null for any other.</summary>
-    public static (LocText, GarvoraLanguage)? Resolve(string reference)
+    public static (LocText Text, GarvoraLanguage Language)? Resolve(string reference)
         => Catalogue.TryGetValue(reference, out var text) ? (text, GarvoraLanguage.Current) : null;
 }

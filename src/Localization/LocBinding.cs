@@ -20,7 +20,7 @@ public static class LocBinding
         var resolved = GarvoraStrings.Resolve(reference);
         // An unresolved reference is shown verbatim rather than blank, so a wrong reference stays
         // visible on screen.
-        return resolved is { } hit ? hit.Item1.Get(hit.Item2) : reference;
+        return resolved is { } hit ? hit.Text.Get(hit.Language) : reference;
     }
 
     /// <summary>Binds <paramref name="property"/> to the localized <paramref name="reference"/>.</summary>

@@ -156,7 +156,7 @@ namespace Garvora.UI.Controls
 		/// Posting makes Refresh run on the UI thread whichever thread raises Changed, and after
 		/// the current work there.
 		/// </summary>
-		private void OnLanguageChanged(object sender, System.EventArgs e) => Dispatcher.UIThread.Post(Refresh);
+		private void OnLanguageChanged(object sender, EventArgs e) => Dispatcher.UIThread.Post(Refresh);
 
 		private string Chevron() => FlowDirection == FlowDirection.RightToLeft ? "\uF2AB" : "\uF2B1";
 

@@ -47,7 +47,7 @@ namespace Garvora.UI.Controls
 			base.OnDetachedFromLogicalTree(e);
 			GarvoraLanguage.Changed -= OnLanguageChanged;
 		}
-		private void OnLanguageChanged(object sender, System.EventArgs e) => Dispatcher.UIThread.Post(Refresh);
+		private void OnLanguageChanged(object sender, EventArgs e) => Dispatcher.UIThread.Post(Refresh);
 
 		// Any property declared by a derived state view rebuilds the view.
 		protected override void OnPropertyChanged(AvaloniaPropertyChangedEventArgs change)
@@ -101,7 +101,7 @@ namespace Garvora.UI.Controls
 			_icon.Res(TextBlock.ForegroundProperty, "Garvora.Brand.TextFaint.Brush");
 			_title.FontWeight = FontWeight.SemiBold;
 			_message.Margin = new Thickness(0, 6, 0, 0);
-			base.Content = new StackPanel
+			Content = new StackPanel
 			{
 				HorizontalAlignment = HorizontalAlignment.Center,
 				VerticalAlignment = VerticalAlignment.Center,
@@ -178,7 +178,7 @@ namespace Garvora.UI.Controls
 		public LoadingBox()
 		{
 			_text.Margin = new Thickness(0, 12, 0, 0);
-			base.Content = new StackPanel
+			Content = new StackPanel
 			{
 				HorizontalAlignment = HorizontalAlignment.Center, VerticalAlignment = VerticalAlignment.Center, Margin = new Thickness(24),
 				Children =
